@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class IsMoving : MonoBehaviour {
+
+	/// <summary>
+	/// Pointer position at drag start, in screen pixels.
+	/// </summary>
+	public static Vector3 ptStart;
+
+	// Use this for initialization
+	public void Start () {
+		
+	}
+	
+	static public void start () {
+		var mousePos = Input.mousePosition;
+		ptStart = new Vector3( mousePos.x, Input.mousePosition.y, Input.mousePosition.z) ;
+
+	}
+
+	static public bool hasMoved() {
+		var mousePos = Input.mousePosition;
+		Vector3 ptCur = new Vector3( mousePos.x, Input.mousePosition.y, Input.mousePosition.z) ;
+
+		Debug.Log("mangitude : "+new Vector2 (ptStart.x - ptCur.x, ptStart.y - ptCur.y).magnitude);
+        // True when the pointer has moved 10 pixels or more, in x and y only, since start.
+        return new Vector2(ptStart.x - ptCur.x, ptStart.y - ptCur.y).magnitude < 10 == false;
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class SoundsUtils: MonoBehaviour {
+	static public string[] arrayBravo= {"ok1","ok2","ok3","ok4","ok5","ok6","ok7","ok8"};
+    static public string[] arrayLoose = { "faux1", "faux2", "faux3", "faux4","faux5" };
+	/// <summary>
+	/// Index of the previous pick, -1 before any, so the first call accepts any index.
+	/// </summary>
+	static int lastBravo=-1;
+	static int lastLoose=-1;
+	static public string randomBravo() {
+		float max;
+		int idx;
+        do
+        {
+			// Float max makes Random.Range exclusive of the upper bound, so idx ranges 0 to 7 for
+			// eight entries.
+			max = (float)arrayBravo.Length;
+			idx = (int)Random.Range (0, max);
+		} while (lastBravo == idx);
+		lastBravo = idx;
+		return arrayBravo[idx];
+	}
+	static public string randomLoose() {
+		float max;
+		int idx;
+        do
+        {
+			max = (float)arrayLoose.Length;
+			idx = (int)Random.Range (0, max);
+		} while (lastLoose == idx);
+		lastLoose = idx;
+		return arrayLoose[idx];
+	}
+
+	/// <summary>
+	/// The keywords "bravo" and "loose" expand to a random sound; any other name passes through
+	/// unchanged.
+	/// </summary>
+	static public string checkIfRandomSound(string soundName) {
+		if (soundName == "bravo") {
+			soundName = randomBravo ();
+		} else if(soundName == "loose") {
+			soundName = randomLoose ();
+		}
+		return soundName;
+	}
+
+}

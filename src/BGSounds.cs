@@ -26,6 +26,7 @@ public class BGSounds : MonoBehaviour
 
     public void playSFX(string soundName)
     {
+        ClipSon.create(soundName, "sfx");
     }
 
     // Update is called once per frame

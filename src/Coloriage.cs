@@ -418,6 +418,12 @@ public class Coloriage : SceneBase
 
     private void coloSFX(bool joue)
     {
+        // A looping crayon sound while painting, stopped as soon as the crayon stops.
+        if (joue && !sonJoue)
+            sonColo = ClipSon.create("coloriage_crayon", "sfx", 1f, true);
+        else if (!joue && sonJoue && sonColo)
+            Destroy(sonColo.gameObject);
+        sonJoue = joue;
     }
 }
 

@@ -5,12 +5,12 @@ public class InitialProperties : MonoBehaviour {
 	public Vector3 initialScale;
 	public Vector3 initialPosition;
 	public Quaternion initialRotation;
-	public object infos;
+	public JSONObject infos;
 	/// <summary>
 	/// Reuses an existing component, so calling again overwrites the stored pose and infos with
 	/// current values.
 	/// </summary>
-	static public InitialProperties CreateComponent(GameObject whereGO,object _infos = null) {
+	static public InitialProperties CreateComponent(GameObject whereGO,JSONObject _infos = null) {
 		InitialProperties pr;
 		if (whereGO.GetComponent<InitialProperties> () == null) {
 			pr = whereGO.AddComponent<InitialProperties> ();

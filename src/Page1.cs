@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using TMPro;
-using GAF.GFX.Core;
 using GAF.Core;
 using GAFInternal.Core;
 using I2.Loc;

@@ -67,9 +67,10 @@ public class BGToggle : MonoBehaviour
         {
             ClipSon.create("Bouton", "sfx", 1f, false);
         }
-        // This must run before the images are set. It also reaches this toggle and shows imgOFF
-        // again.
+        // This must run before the images are set. It also reaches this toggle, so isOn is set
+        // again after it.
         unActiveOthers();
+        isOn = true;
         imgOFF.SetActive(false);
         imgON.SetActive(true);
     }

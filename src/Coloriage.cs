@@ -386,7 +386,7 @@ public class Coloriage : SceneBase
 
         scene.SetActive(false);
 
-        LeanTween.moveLocal(animRoot, new Vector3(-0f, -0.0479f), -5.264f);
+        LeanTween.moveLocal(animRoot, new Vector3(-0f, -0.0479f), 0.5f);
         LeanTween.scale(animRoot, new Vector3(1.235f, 1.235f, 1.235f), 0.5f);
 
         coloriagefond = animRoot.transform.Find("coloriagefond").gameObject;

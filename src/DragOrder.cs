@@ -136,7 +136,8 @@ public class DragOrder : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoin
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (!canDrag)
+        // Only the dragged item's release ends the drag.
+        if (!canDrag || gameObject.name != dragged)
             return;
 
         dragged = "";

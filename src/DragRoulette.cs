@@ -63,8 +63,7 @@ public class DragRoulette : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
         
         if (yscroll < 0)
         {
-            // Only one cycle is added, so this assumes yscroll never drops by more than a full
-            // cycle in a single step.
+            // Keeps yscroll positive; the wrap below holds for any value.
             yscroll += ySpacing * listDrag.Count;
         }
 
@@ -75,7 +74,7 @@ public class DragRoulette : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
             // Wraps each item over a cycle of ySpacing · count, shifted by one spacing so items
             // re-enter from below. With 4 items the cycle is 1.8 and y ranges over [-0.45, 1.35);
             // y is measured from the stacked starting positions.
-            listDrag[i].transform.position = new Vector3(listDrag[i].transform.position.x, ((y + ySpacing) % (ySpacing * listDrag.Count) - ySpacing), listDrag[i].transform.position.z);
+            listDrag[i].transform.position = new Vector3(listDrag[i].transform.position.x, (Mathf.Repeat(y + ySpacing, ySpacing * listDrag.Count) - ySpacing), listDrag[i].transform.position.z);
         }
 
 

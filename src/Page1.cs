@@ -264,8 +264,9 @@ public class Page1 : SceneBase
     /// <summary>
     /// Cancels the pending start and marks the music as stopped when the page goes away.
     /// </summary>
-    public void OnDestoy()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
         CancelInvoke("lanceAnims");
         musique(false);
     }

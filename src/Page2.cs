@@ -128,8 +128,8 @@ public class Page2 : SceneBase
     }
 
     /// <summary>
-    /// This path moves to the next question straight away, with no animation and no lock, unlike a
-    /// right tap on an animal.
+    /// This path moves to the next question straight away, with no animation, unlike a right tap on
+    /// an animal; taps are locked until the next question.
     /// </summary>
     void clicRien(System.Object _num)
     {
@@ -140,6 +140,7 @@ public class Page2 : SceneBase
             //OK
             Debug.Log("YESSS");
             pouf(new Vector3(), true);
+            kill = true;
             questionSuivante();
         }
         else

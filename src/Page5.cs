@@ -183,7 +183,7 @@ public class Page5 : SceneBase
 			canvas.transform.Find("BtDiurne").gameObject.GetComponent<Button>().interactable = false;
 			canvas.transform.Find("BtNocturne").gameObject.GetComponent<Button>().interactable = false;
             Invoke("askQuestion", 1.1f);
-            
+            kill = true;
 
 		}else{
 			

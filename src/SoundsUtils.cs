@@ -13,10 +13,10 @@ public class SoundsUtils: MonoBehaviour {
 		int idx;
         do
         {
-			// Float max makes Random.Range exclusive of the upper bound, so idx ranges 0 to 7 for
+			// The int overload of Random.Range excludes the upper bound, so idx ranges 0 to 7 for
 			// eight entries.
 			max = (float)arrayBravo.Length;
-			idx = (int)Random.Range (0, max);
+			idx = Random.Range (0, (int)max);
 		} while (lastBravo == idx);
 		lastBravo = idx;
 		return arrayBravo[idx];
@@ -27,7 +27,7 @@ public class SoundsUtils: MonoBehaviour {
         do
         {
 			max = (float)arrayLoose.Length;
-			idx = (int)Random.Range (0, max);
+			idx = Random.Range (0, (int)max);
 		} while (lastLoose == idx);
 		lastLoose = idx;
 		return arrayLoose[idx];

@@ -94,14 +94,17 @@ public class JobTests : GameTest
         string o = Run("scan page2", "wait 5"), all = "";
         int n = int.Parse(Last(o, "ON JOUE LE SON (\\d+)"));
         Assert.Equal(1, Count(Sounds(Run(n <= 10 ? "click bt" + (n % 10 + 1) : "click bt1")), "faux[1-5]"));
+        // Each answer is tapped twice: the second tap of a right answer is ignored.
         for (int q = 0; q < 17; q++)
         {
-            o = Run(n <= 10 ? "click bt" + n : "click btRien", "wait 4");
+            string bt = n <= 10 ? "click bt" + n : "click btRien";
+            o = Run(bt, bt, "wait 4");
             all += o;
             if (q < 16) n = int.Parse(Last(o, "ON JOUE LE SON (\\d+)"));
         }
         all += Run("wait 2");
         Assert.Equal(17, Count(Sounds(all), "good"));
+        Assert.Equal(0, Count(Sounds(all), "faux[1-5]"));
         Assert.Contains("ferme_conclusion", Sounds(all));
     }
 
@@ -226,6 +229,14 @@ public class JobTests : GameTest
     public void Job14_WheelsSpinSnapAndPlayPairSound()
     {
         Run("scan page10", "wait 4");
+        // A finger moved a pixel up, then two down past the start: every item moves with it.
+        Transform wheel = Find("tete").transform;
+        float[] Ys() => Enumerable.Range(0, wheel.childCount).Select(i => wheel.GetChild(i).position.y).ToArray();
+        Run("press tete 384 612", "move 384 613", "wait 0.1");
+        float[] before = Ys();
+        Run("move 384 611", "wait 0.1");
+        Assert.All(Ys().Zip(before, (a, b) => a - b), d => Assert.InRange(d, -0.01f, 0));
+        Run("release", "wait 3");
         string o = Run("press tete 384 612", "move 384 712", "release", "wait 3");
         string tete = Find("tete").GetComponent<DragRoulette>().getSelection(), queue = Find("queue").GetComponent<DragRoulette>().getSelection();
         Assert.NotEqual("zebre", tete);

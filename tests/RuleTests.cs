@@ -48,6 +48,7 @@ public class RuleTests : GameTest
             {
                 Assert.Equal(on[i - 1], T(i).imgON.activeSelf);
                 Assert.Equal(!on[i - 1], T(i).imgOFF.activeSelf);
+                Assert.Equal(on[i - 1], T(i).isOn);
             }
         }
         State(true, false, true, false);

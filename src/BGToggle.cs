@@ -38,7 +38,7 @@ public class BGToggle : MonoBehaviour
         // another toggle in its group switches on.
         Button btn = gTgl.imgOFF.AddComponent<Button>();
         btn.onClick.AddListener(gTgl.toggleMe);
-        gTgl.imgOFF.GetComponent<Button>().transition = Selectable.Transition.None;
+        btn.transition = Selectable.Transition.None;
         return gTgl;
     }
 

@@ -50,7 +50,7 @@ public class Coloriage : SceneBase
         if(interfGame.instance)
         {
             addBt(3, "BoutonValide", "playAnim");
-            GameObject.Find("btplay").gameObject.SetActive(false);
+            GameObject.Find("btplay").SetActive(false);
         }
 
         fullScreen();
@@ -120,13 +120,11 @@ public class Coloriage : SceneBase
         setBrushSize("Moyen");
 
         //instruction
-        ClipSonArray tempClipArray;
-
         List<string> sonsToPlay = new List<string>();
         sonsToPlay.Add ("coloriage_titre");
         sonsToPlay.Add ("coloriage_instruction");
 
-        tempClipArray = ClipSonArray.create(sonsToPlay);
+        ClipSonArray.create(sonsToPlay);
     }
 
     void setLayer(GameObject g, string layerName)
@@ -376,8 +374,7 @@ public class Coloriage : SceneBase
         sonsToPlay.Add("delay1");
         sonsToPlay.Add ("coloriage_conclusion");
 
-        ClipSonArray tempClipArray;
-        tempClipArray = ClipSonArray.create(sonsToPlay);
+        ClipSonArray.create(sonsToPlay);
 
         ambiance(true, "coloriage_ambiance_boucle", 0.3f);
 
@@ -386,11 +383,11 @@ public class Coloriage : SceneBase
 
         scene.SetActive(false);
 
-        LeanTween.moveLocal(animRoot, new Vector3(-0f, -0.0479f), 0.5f);
+        LeanTween.moveLocal(animRoot, new Vector3(0f, -0.0479f), 0.5f);
         LeanTween.scale(animRoot, new Vector3(1.235f, 1.235f, 1.235f), 0.5f);
 
         coloriagefond = animRoot.transform.Find("coloriagefond").gameObject;
-        coloriagefond.gameObject.SetActive(true);
+        coloriagefond.SetActive(true);
         coloriage.setSequence("anim", true);
         coloriage.setAnimationWrapMode(GAFWrapMode.Loop);
     }
@@ -398,7 +395,7 @@ public class Coloriage : SceneBase
     public void shareScreen()
     {
         int w = (int)(Screen.width * 0.85f);
-        int h = (int)(w * 1f);
+        int h = w;
 
         // Capture square is 85% of the screen width on each side, starting at 9% from the left,
         // with its top 0.65·w above mid-height, then shifted down a further 7% of its height.

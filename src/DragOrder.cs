@@ -84,16 +84,14 @@ public class DragOrder : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoin
         if (!canDrag)
             return;
 
-        GameObject go = gameObject;
-
         // Only the item that won the pointer-down may move; the others ignore drag events.
-        if (go.name != dragged) return; 
+        if (name != dragged) return; 
 
-        if (go)
+        if (gameObject)
         {
             Vector3 pos = eventData.position;
             Vector3 posWs = SceneBase.instance.camScene.ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0.61f));
-            go.transform.position = new Vector3(go.transform.position.x, posWs.y, go.transform.position.z);
+            transform.position = new Vector3(transform.position.x, posWs.y, transform.position.z);
 
 
             for (int i = 0; i < listDrag.Count; i++)
@@ -124,13 +122,12 @@ public class DragOrder : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoin
         {
             ClipSon.create("Commun_Drag_SFX", "sfx");
             dragged = gameObject.name;
-            GameObject go = gameObject;
 
             transform.SetSiblingIndex(transform.parent.childCount - 1);
 
             Vector3 pos = eventData.position;
             Vector3 posWs = SceneBase.instance.camScene.ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0.61f));
-            go.transform.position = new Vector3(go.transform.position.x, posWs.y, go.transform.position.z);
+            transform.position = new Vector3(transform.position.x, posWs.y, transform.position.z);
         }
     }
 

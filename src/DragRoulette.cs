@@ -69,7 +69,7 @@ public class DragRoulette : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
 
         for (int i = 0; i < listDrag.Count; i++)
         {
-            float startY = (float)listDrag[i].GetComponent<InitialProperties>().infos["startY"].f;
+            float startY = listDrag[i].GetComponent<InitialProperties>().infos["startY"].f;
             float y = yscroll + startY;
             // Wraps each item over a cycle of ySpacing · count, shifted by one spacing so items
             // re-enter from below. With 4 items the cycle is 1.8 and y ranges over [-0.45, 1.35);
@@ -83,11 +83,9 @@ public class DragRoulette : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
     public void OnPointerDown(PointerEventData eventData)
     {
         ClipSon.killSFX(true);
-        GameObject g = gameObject;
 
         mp = eventData.position;
-        var spx = SceneBase.instance.camScene.ScreenToWorldPoint(new Vector3(mp.x, mp.y, 0.61f)).y;
-        startDragY = spx;
+        startDragY = SceneBase.instance.camScene.ScreenToWorldPoint(new Vector3(mp.x, mp.y, 0.61f)).y;
 
         dragging = true;
 
@@ -106,7 +104,7 @@ public class DragRoulette : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
         for (int i = 0; i < listDrag.Count; i++)
         {
             if(listDrag[i])
-                if (Mathf.Abs(listDrag[i].transform.localPosition.y - (float)listDrag[i].GetComponent<InitialProperties>().infos["localY"].f) < 2)
+                if (Mathf.Abs(listDrag[i].transform.localPosition.y - listDrag[i].GetComponent<InitialProperties>().infos["localY"].f) < 2)
                     return listDrag[i].name;
 
         }
@@ -140,7 +138,7 @@ public class DragRoulette : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
                     speed *= 0.92f;
                     yscroll += speed;
                     moveDraggables();
-                    if (yscroll % ySpacing < 1f * Mathf.Abs(speed))
+                    if (yscroll % ySpacing < Mathf.Abs(speed))
                     {
                         SendMessageUpwards("tac", SendMessageOptions.DontRequireReceiver);
                     }

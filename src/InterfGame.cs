@@ -45,7 +45,7 @@ public class interfGame : MonoBehaviour
         boutonScanner = boutonsGauche.transform.Find("BoutonScanner").gameObject;
 
 
-        btReload = boutonsGauche.transform.Find("BoutonReload").gameObject; ;
+        btReload = boutonsGauche.transform.Find("BoutonReload").gameObject;
         btReload.GetComponent<Button>().onClick.AddListener(clicBtReload);
 
         boutonScanner.GetComponent<Button>().onClick.AddListener(clicboutonScanner);
@@ -242,8 +242,7 @@ public class interfGame : MonoBehaviour
             bt = GameObject.Instantiate(this.boutonsDroite.transform.Find("BoutonNormalModel").gameObject, new Vector3(0, 0, 0), Quaternion.Euler(new Vector3(0, 0, 0)));
             bt.GetComponent<Image>().sprite = Resources.Load<Sprite>("textures/interface/" + textureName);
             Sprite spPush = Resources.Load<Sprite>("textures/interface/" + textureName+"Push");
-            UnityEngine.UI.SpriteState ss = new UnityEngine.UI.SpriteState();
-            ss= bt.GetComponent<Button>().spriteState;
+            SpriteState ss = bt.GetComponent<Button>().spriteState;
             ss.pressedSprite = spPush;
             bt.GetComponent<Button>().spriteState = ss;
 

@@ -13,17 +13,15 @@ public class IsMoving : MonoBehaviour {
 	}
 	
 	static public void start () {
-		var mousePos = Input.mousePosition;
-		ptStart = new Vector3( mousePos.x, Input.mousePosition.y, Input.mousePosition.z) ;
+		ptStart = Input.mousePosition;
 
 	}
 
 	static public bool hasMoved() {
-		var mousePos = Input.mousePosition;
-		Vector3 ptCur = new Vector3( mousePos.x, Input.mousePosition.y, Input.mousePosition.z) ;
+		Vector3 ptCur = Input.mousePosition;
 
 		Debug.Log("mangitude : "+new Vector2 (ptStart.x - ptCur.x, ptStart.y - ptCur.y).magnitude);
         // True when the pointer has moved 10 pixels or more, in x and y only, since start.
-        return new Vector2(ptStart.x - ptCur.x, ptStart.y - ptCur.y).magnitude < 10 == false;
+        return new Vector2(ptStart.x - ptCur.x, ptStart.y - ptCur.y).magnitude >= 10;
 	}
 }

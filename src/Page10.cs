@@ -103,6 +103,6 @@ public class Page10 : SceneBase
 
         canvas.GetComponent<Canvas>().worldCamera = camScene;
 
-        ClipSonArray clips = ClipSonArray.create("bizarres_titre", "delay0.5", "bizarres_instruction");
+        ClipSonArray.create("bizarres_titre", "delay0.5", "bizarres_instruction");
     }
 }

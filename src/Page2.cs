@@ -167,7 +167,7 @@ public class Page2 : SceneBase
 
     void finJeu()
     {
-        ClipSonArray clips = ClipSonArray.create("delay0.5",
+        ClipSonArray.create("delay0.5",
             
             "ferme_conclusion", "Rejouer");
         kill = true;

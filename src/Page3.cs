@@ -117,7 +117,6 @@ public class Page3 : SceneBase
 
     void downDrag(System.Object _drag)
     {
-        GameObject drag = _drag as GameObject;
         // The spoken hint is cut as soon as a drag starts, since the child may move as soon as
         // dragging is unlocked.
         ClipSonArray.kill();// on doit killer la voix qui donne l'info car on a le droit de bouger

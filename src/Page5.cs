@@ -91,7 +91,7 @@ public class Page5 : SceneBase
             kill = true;
             canvas.transform.Find("BtDiurne").gameObject.GetComponent<Button>().interactable = false;
             canvas.transform.Find("BtNocturne").gameObject.GetComponent<Button>().interactable = false;
-            ClipSonArray csa = ClipSonArray.create(new List<string> { "delay1", "nocturne_conclusion", "Rejouer" });
+            ClipSonArray.create(new List<string> { "delay1", "nocturne_conclusion", "Rejouer" });
 
             return;
         }
@@ -160,7 +160,7 @@ public class Page5 : SceneBase
 
 		}else{
 
-			sfx("Commun_Plop_SFX");;
+			sfx("Commun_Plop_SFX");
 
 		}
 
@@ -187,7 +187,7 @@ public class Page5 : SceneBase
 
 		}else{
 			
-			sfx("Commun_Plop_SFX");;
+			sfx("Commun_Plop_SFX");
 
 		}
 

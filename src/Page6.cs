@@ -118,7 +118,7 @@ public class Page6 : SceneBase
         Debug.Log("lequel de ces annimaux est un " + all[numQuestion]);
 
 
-        ClipSonArray csa = ClipSonArray.create(new List<string> { "classification_" + all[numQuestion] });
+        ClipSonArray.create(new List<string> { "classification_" + all[numQuestion] });
 
         // The first screen is built in Start; later rounds rebuild it here.
         if (numQuestion > 0)

@@ -92,8 +92,7 @@ public class Page8 : SceneBase
 		}
 
 		// Audio clip numbers start at 1, while sprite indexes start at 0.
-		string tmp = "quiz_question_" + (ennonceIndex + 1);
-		ClipSonArray csa = ClipSonArray.create(new List<string> {"delay1", tmp});
+		ClipSonArray.create(new List<string> {"delay1", "quiz_question_" + (ennonceIndex + 1)});
 
 
 	}

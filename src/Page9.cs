@@ -122,7 +122,7 @@ public class Page9 : SceneBase
 
 		}else
 		{
-			ClipSonArray csa = ClipSonArray.create(new List<string> {SoundsUtils.randomBravo()});     
+			ClipSonArray.create(new List<string> {SoundsUtils.randomBravo()});     
 		
 			// The 3 s delay lets the bravo sound and the pouf play before the next chain appears.
 			Invoke("initScreen", 3);
@@ -139,7 +139,7 @@ public class Page9 : SceneBase
 
 		canvas.GetComponent<Canvas>().worldCamera = camScene;
 
-		ClipSonArray csa = ClipSonArray.create(new List<string> {"chaine_titre", "delay0.5", "chaine_instruction"});
+		ClipSonArray.create(new List<string> {"chaine_titre", "delay0.5", "chaine_instruction"});
 
 
 	}

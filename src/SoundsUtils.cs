@@ -9,25 +9,21 @@ public class SoundsUtils: MonoBehaviour {
 	static int lastBravo=-1;
 	static int lastLoose=-1;
 	static public string randomBravo() {
-		float max;
 		int idx;
         do
         {
 			// The int overload of Random.Range excludes the upper bound, so idx ranges 0 to 7 for
 			// eight entries.
-			max = (float)arrayBravo.Length;
-			idx = Random.Range (0, (int)max);
+			idx = Random.Range (0, arrayBravo.Length);
 		} while (lastBravo == idx);
 		lastBravo = idx;
 		return arrayBravo[idx];
 	}
 	static public string randomLoose() {
-		float max;
 		int idx;
         do
         {
-			max = (float)arrayLoose.Length;
-			idx = Random.Range (0, (int)max);
+			idx = Random.Range (0, arrayLoose.Length);
 		} while (lastLoose == idx);
 		lastLoose = idx;
 		return arrayLoose[idx];

@@ -16,7 +16,7 @@ public class Page5 : SceneBase
 	int ennonceIndex;
 	bool kill;
 	List<string> diurnes;
-    List<string> noctures;
+    List<string> nocturnes;
 	List<string> quizList;
 
 	public Page5(){
@@ -25,7 +25,7 @@ public class Page5 : SceneBase
 		// are ignored.
 		kill = true;
         diurnes = new List<string>{ "abeille", "autruche", "mouton", "heron", "papillon", "flamantrose", "oursblanc", "aigle", "dromadaire", "chamois" };
-        noctures = new List<string> { "castor", "chauvesouris", "herisson", "ratonlaveur", "chouette", "fennec", "hibou", "blaireau", "putois", "loup" };
+        nocturnes = new List<string> { "castor", "chauvesouris", "herisson", "ratonlaveur", "chouette", "fennec", "hibou", "blaireau", "putois", "loup" };
 		quizList = new List<string>();
 
 	}
@@ -40,11 +40,11 @@ public class Page5 : SceneBase
 		// All 20 names from both lists go into one question list, whose order comes from the
 		// Shuffle extension.
 		quizList.AddRange(diurnes);
-		quizList.AddRange(noctures);
+		quizList.AddRange(nocturnes);
         quizList.Shuffle<string>(5);
 		imgBig = canvas.transform.Find("imgBIG").gameObject;
-		canvas.transform.Find("BtDiurne").gameObject.GetComponent<Button>().onClick.AddListener(clicFruit);
-		canvas.transform.Find("BtNocturne").gameObject.GetComponent<Button>().onClick.AddListener(clicLegume);
+		canvas.transform.Find("BtDiurne").gameObject.GetComponent<Button>().onClick.AddListener(clicDiurne);
+		canvas.transform.Find("BtNocturne").gameObject.GetComponent<Button>().onClick.AddListener(clicNocturne);
 
 		// The first animal is shown during the intro audio so the page is not empty.
 		imgBig.GetComponent<Image>().sprite = Resources.Load<Sprite>("textures/nocturediurne/"+quizList[0]);
@@ -134,7 +134,7 @@ public class Page5 : SceneBase
 		canvas.transform.Find("BtNocturne").gameObject.GetComponent<Button>().interactable = !kill;
 	}
 
-	void clicFruit(){
+	void clicDiurne(){
 
 		if (kill)
 			return;
@@ -165,7 +165,7 @@ public class Page5 : SceneBase
 		}
 
 	}
-	void clicLegume(){
+	void clicNocturne(){
 
 		if (kill)
 			return;
@@ -175,7 +175,7 @@ public class Page5 : SceneBase
 
 		string animal = quizList[ennonceIndex];
 
-		if(noctures.IndexOf(animal) != -1)
+		if(nocturnes.IndexOf(animal) != -1)
 		{
 			sfx("good");
 
